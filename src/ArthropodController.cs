@@ -77,7 +77,7 @@ public class ArthropodController : MonoBehaviour
             else if (state == 1)
             {
                 //Seek beacon
-                direction = transform.position-beaconTransform.position;
+                direction = beaconTransform.position-transform.position;
                 deltaRotation = Quaternion.FromToRotation(initialForward, direction);
                 tempEuler = deltaRotation.eulerAngles;
                 deltaRotation = Quaternion.Euler(tempEuler.x, tempEuler.y, 0);

@@ -92,7 +92,7 @@ public class FishController : MonoBehaviour
             rb.useGravity = true; // Make creatures float back up to the top
             // Flips the up axis to point down, so a fish at or above waterLevel dives back in.
             Quaternion rotation = Quaternion.FromToRotation(transform.up, transform.up * (-1.0f));
-            transform.rotation = rotation;
+            transform.rotation = rotation * transform.rotation;
             accelerate(transform.up.normalized);
         }
         else
@@ -123,13 +123,13 @@ public class FishController : MonoBehaviour
                 return;
             }
             Quaternion rotation = Quaternion.FromToRotation(transform.up, playerTransform.position - transform.position);
-            transform.rotation = rotation;
+            transform.rotation = rotation * transform.rotation;
             accelerate(transform.up.normalized);
         }
         else
         {
             Quaternion rotation = Quaternion.FromToRotation(transform.up, direction);
-            transform.rotation = rotation;
+            transform.rotation = rotation * transform.rotation;
             accelerate(direction.normalized);
         }
     }

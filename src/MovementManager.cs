@@ -27,9 +27,11 @@ public class MovementManager : MonoBehaviour
         float rotY = Input.GetAxis("Horizontal");
         float rotX = Input.GetAxis("Vertical");
         checkGravity();
+        movePlayer();
 
-        // Vertical input drives pitch (x) and horizontal input drives yaw (y).
-        direction = new Vector3(rotX, rotY, 0);
+        // A direction in the player's own space: horizontal input turns it right (x), vertical
+        // input turns its nose up (y).
+        direction = new Vector3(rotY, rotX, 0);
 
         // With no input, rotation and angular velocity are left unchanged.
         if (direction == Vector3.zero) return;
