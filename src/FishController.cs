@@ -140,7 +140,7 @@ public class FishController : MonoBehaviour
         // Weights are normalised, e.g. 1, 1, 2 give shares of 0.25, 0.25, 0.5; a zero total yields
         // zero and so triggers the fallback.
         float weight = alignWeight + cohesionWeight + separationWeight;
-        if (weight == 0) return new Vector3(0, 0, 0);
+        if (weight == 0) return Vector3.zero;
         return computeAlignment() * alignWeight / weight + computeCohesion() * cohesionWeight / weight 
         - computeSeparation() * separationWeight / weight;
     }
@@ -148,14 +148,14 @@ public class FishController : MonoBehaviour
     // Returns rule-derived group vectors
     Vector3 computeAlignment()
     {
-        if (numAligned == 0) return new Vector3(0, 0, 0);
+        if (numAligned == 0) return Vector3.zero;
         Vector3 averageAlignment = (groupAlignment / numAligned);
         return averageAlignment.normalized;
     }
 
     Vector3 computeCohesion()
     {
-        if (numCohesion == 0) return new Vector3(0, 0, 0);
+        if (numCohesion == 0) return Vector3.zero;
         // The average neighbour position minus this fish's position gives a heading toward the
         // group's centre.
         Vector3 averageCohesion = groupCohesion / numCohesion - transform.position;
@@ -164,7 +164,7 @@ public class FishController : MonoBehaviour
 
     Vector3 computeSeparation()
     {
-        if (numSeparation == 0) return new Vector3(0, 0, 0);
+        if (numSeparation == 0) return Vector3.zero;
         Vector3 averageSeparation = groupSeparation / numSeparation;
         return averageSeparation.normalized;
     }
@@ -172,9 +172,9 @@ public class FishController : MonoBehaviour
     // Resets vector data when updating global forward delta. Should be called after every forward update
     void resetGroupVectors()
     {
-        groupAlignment = new Vector3(0, 0, 0);
-        groupCohesion = new Vector3(0, 0, 0);
-        groupSeparation = new Vector3(0, 0, 0);
+        groupAlignment = Vector3.zero;
+        groupCohesion = Vector3.zero;
+        groupSeparation = Vector3.zero;
         numAligned = 0;
         numCohesion = 0;
         numSeparation = 0;

@@ -81,7 +81,7 @@ public class MovementManager : MonoBehaviour
         normalFog = new Color(0.5f, 0.5f, 0.5f, 0.5f);
         waterFog = new Color(0.3725f, 0.6196f, 0.7176f, 0.3f);
         setFog();
-        direction = new Vector3(0, 0, 0);
+        direction = Vector3.zero;
         // High angular drag, zero max angular velocity and frozen rotation stop physics from
         // spinning the player; only rotatePlayer turns it.
         rb.angularDrag = 10000.0f;
