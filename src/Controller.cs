@@ -50,10 +50,7 @@ public class Controller : MonoBehaviour
             GameObject bulletInstance = Instantiate(bulletPrefab);
             bulletInstance.transform.position = transform.position;
             bulletInstance.transform.rotation = transform.rotation;
-            Vector3 direction = transform.forward;
-            // This local rb shadows the player's field and refers to the bullet's body.
-            Rigidbody rb = bulletInstance.GetComponent<Rigidbody>();
-            rb.velocity = direction * bulletSpeed;
+            bulletInstance.GetComponent<Rigidbody>().velocity = transform.forward * bulletSpeed;
         }
         previousValueOfFireAxis = Input.GetAxis("Fire1");
     }

@@ -59,8 +59,7 @@ public class FishController : MonoBehaviour
 
         if (distance <= alignmentRadius)
         {
-            Rigidbody otherRB = other.GetComponent<Rigidbody>();
-            groupAlignment += otherRB.velocity;
+            groupAlignment += other.GetComponent<Rigidbody>().velocity;
             numAligned++;
         }
 
